@@ -1,4 +1,3 @@
-using UnityEngine.Purchasing;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
