@@ -16,6 +16,10 @@ public class CSVReader
 
         string[] lines = data.text.Replace("\r", "").Split('\n');
         string[] header = lines[0].Split(',');
+        for (int j = 0; j < header.Length; j++)
+        {
+            header[j] = header[j].Trim();
+        }
 
         for (int i = 1; i < lines.Length; i++)
         {
@@ -35,15 +39,15 @@ public class CSVReader
 
                 if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out intValue))
                 {
-                    entry[header[j].Trim()] = intValue;
+                    entry[header[j]] = intValue;
                 }
                 else if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue))
                 {
-                    entry[header[j].Trim()] = floatValue;
+                    entry[header[j]] = floatValue;
                 }
                 else
                 {
-                    entry[header[j].Trim()] = value;
+                    entry[header[j]] = value;
                 }
             }
             list.Add(entry);

@@ -180,11 +180,6 @@ namespace UnityEngine
         {
             return owner.GetComponent<T>();
         }
-
-        public T GetComponentInChildren<T>()
-        {
-            return owner.GetComponentInChildren<T>();
-        }
     }
 
     /// <summary>
