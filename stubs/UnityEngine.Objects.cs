@@ -148,6 +148,50 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// By name, or by a "Parent/Child" path that starts at an object of the first name. Inactive
+        /// objects are found too, so that the host can look at hidden windows.
+        /// </summary>
+        public static GameObject Find(string name)
+        {
+            string[] path = name.Split('/');
+            for (int i = 0; i < Engine.objects.Count; i++)
+            {
+                Transform found = Engine.objects[i].name == path[0] ? Engine.objects[i].transform : null;
+                for (int j = 1; j < path.Length && found != null; j++)
+                {
+                    Transform parent = found;
+                    found = null;
+                    for (int k = 0; k < parent.children.Count; k++)
+                    {
+                        if (parent.children[k].gameObject.name == path[j])
+                        {
+                            found = parent.children[k];
+                            break;
+                        }
+                    }
+                }
+                if (found != null)
+                {
+                    return found.gameObject;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            for (int i = 0; i < components.Count; i++)
+            {
+                if (components[i] is T)
+                {
+                    found.Add((T)(object)components[i]);
+                }
+            }
+            return found.ToArray();
+        }
+
+        /// <summary>
         /// Calls the named method, public or private, on every script of this active object.
         /// </summary>
         public void SendMessage(string methodName, object value)
@@ -194,6 +238,12 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
 
         public Transform parent { get { return parentTransform; } }
+        public int childCount { get { return children.Count; } }
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
 
         public Vector3 localPosition
         {
