@@ -63,7 +63,6 @@ public static class Program
             case "trigger":
             case "collide":
                 Contact(Find(words[1]), Find(words[2]), words[0] == "collide");
-                Contact(Find(words[2]), Find(words[1]), words[0] == "collide");
                 break;
             case "background":
             case "foreground":
@@ -138,10 +137,19 @@ public static class Program
     }
 
     /// <summary>
-    /// A contact that physics would report to the object and to the body (Rigidbody2D) it is part
-    /// of, with the other object's collider.
+    /// A contact that physics would report to both objects.
     /// </summary>
-    private static void Contact(GameObject target, GameObject other, bool collision)
+    public static void Contact(GameObject first, GameObject second, bool collision)
+    {
+        Report(first, second, collision);
+        Report(second, first, collision);
+    }
+
+    /// <summary>
+    /// The contact to the object and to the body (Rigidbody2D) it is part of, with the other
+    /// object's collider.
+    /// </summary>
+    private static void Report(GameObject target, GameObject other, bool collision)
     {
         Collider2D collider = other.GetComponent<Collider2D>();
         object contact = collision ? new Collision2D(collider) : collider;

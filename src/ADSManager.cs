@@ -57,16 +57,20 @@ public class ADSManager : MonoBehaviour
 
     public void InterstitialCountShow()
     {
-
+        interstitialCount++;
+        if (interstitialCount % 3 == 0)
+        {
+            InterstitialShow();
+        }
     }
 
     public void InterstitialShow()
     {
-
+        ZplayYUMIHelper.Instance.ShowInterstitial();
     }
 
     public void ShowMedia()
     {
-
+        ZplayYUMIHelper.Instance.ShowMedia(Reward);
     }
 }

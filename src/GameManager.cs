@@ -1518,9 +1518,9 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < 2; i++)
         {
             rewardStarCount[i] = ObscuredPrefs.GetInt("REWARD_STAR_COUNT_" + i.ToString(), 0);
-            // A positive Days or Minutes component clears the countdown outright. Otherwise only
-            // the Seconds component is subtracted, clamped at 0.
-            if (difference.Days > 0)
+            // A positive Days, Hours or Minutes component clears the countdown outright. Otherwise
+            // only the Seconds component is subtracted, clamped at 0.
+            if (difference.Days > 0 || difference.Hours > 0)
             {
                 rewardStarCount[i] = 0;
             }
@@ -1609,9 +1609,9 @@ public class GameManager : MonoBehaviour
         }
         startGame = false;
         // CLEAR_STAGE is kept with the 123 offset, e.g. clearing stage 5 stores 129. It only
-        // advances, and only while the stored value stays below 473. The bonus gift is therefore
+        // advances, and only up to 473, which unlocks all 350 stages. The bonus gift is therefore
         // given only when a stage first advances it.
-        if (ObscuredPrefs.GetInt("CLEAR_STAGE", 124) < _stageManager.stageNum + 1 + 123 && _stageManager.stageNum + 1 + 123 < 473)
+        if (ObscuredPrefs.GetInt("CLEAR_STAGE", 124) < _stageManager.stageNum + 1 + 123 && _stageManager.stageNum + 1 + 123 <= 473)
         {
             ObscuredPrefs.SetInt("CLEAR_STAGE", _stageManager.stageNum + 1 + 123);
             if (_stageManager.stageNum == 8 || _stageManager.stageNum == 18)
@@ -1758,6 +1758,7 @@ public class GameManager : MonoBehaviour
 
     public void IntroSoundPlay()
     {
+        _audioSource.PlayOneShot(introSound);
     }
 
     public void GameOverSoundPlay()

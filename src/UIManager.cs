@@ -222,14 +222,14 @@ public class UIManager : MonoBehaviour
         if (gameOverWindowGaui.gameObject.activeSelf)
         {
             shopBackButton[0].gameObject.SetActive(false);
-            shopBackButton[1].gameObject.SetActive(true);
-            shopBackButton[2].gameObject.SetActive(false);
+            shopBackButton[1].gameObject.SetActive(false);
+            shopBackButton[2].gameObject.SetActive(true);
         }
         else
         {
             shopBackButton[0].gameObject.SetActive(false);
-            shopBackButton[1].gameObject.SetActive(false);
-            shopBackButton[2].gameObject.SetActive(true);
+            shopBackButton[1].gameObject.SetActive(true);
+            shopBackButton[2].gameObject.SetActive(false);
         }
     }
 
@@ -380,6 +380,7 @@ public class UIManager : MonoBehaviour
             if(_gameManager.revive == 0)
             {
                 reviveButton.SetActive(true);
+                StartCoroutine("ReviveGaugeDown");
             }
             else
             {
@@ -393,6 +394,7 @@ public class UIManager : MonoBehaviour
             if (_gameManager.revive < 3)
             {
                 reviveButton.SetActive(true);
+                StartCoroutine("ReviveGaugeDown");
             }
             else
             {
@@ -573,6 +575,7 @@ public class UIManager : MonoBehaviour
 
     public void ReviewURLOpen()
     {
+        Application.OpenURL("market://details?id=" + Application.identifier);
     }
 
     public void SendEmail()
@@ -582,10 +585,12 @@ public class UIManager : MonoBehaviour
 
     public void OpenWeibo()
     {
+        Application.OpenURL("https://weibo.com/PAGE_ID");
     }
 
     public void OpenFaceBook()
     {
+        Application.OpenURL("https://www.facebook.com/PAGE_ID");
     }
 
     public void OpenVelroRen()

@@ -28,4 +28,23 @@ public static class TestScene
         }
         return Scene.Load();
     }
+
+    /// <summary>
+    /// Endless play as the menu starts it, once the first row has dropped in.
+    /// </summary>
+    public static void StartEndless(Scene scene)
+    {
+        scene.gameManager.GameModeSet(0);
+        scene.gameManager.StartGame(true);
+        scene.gameManager.EndlessModeStart();
+        Engine.Run(1.2f);
+    }
+
+    /// <summary>
+    /// A contact passed in as the example's trigger command passes it.
+    /// </summary>
+    public static void Trigger(string first, string second)
+    {
+        Program.Contact(GameObject.Find(first), GameObject.Find(second), false);
+    }
 }
