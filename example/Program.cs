@@ -137,10 +137,18 @@ public static class Program
     }
 
     /// <summary>
-    /// A contact that physics would report to both objects.
+    /// A contact that physics would report to both objects: only between active objects whose
+    /// colliders are on.
     /// </summary>
     public static void Contact(GameObject first, GameObject second, bool collision)
     {
+        Collider2D firstCollider = first.GetComponent<Collider2D>();
+        Collider2D secondCollider = second.GetComponent<Collider2D>();
+        if (!first.activeInHierarchy || !second.activeInHierarchy || firstCollider == null || secondCollider == null || !firstCollider.enabled || !secondCollider.enabled)
+        {
+            Console.WriteLine("no contact: " + first.name + " and " + second.name + " are not both active with a collider on");
+            return;
+        }
         Report(first, second, collision);
         Report(second, first, collision);
     }
