@@ -149,17 +149,16 @@ public static class Program
             Console.WriteLine("no contact: " + first.name + " and " + second.name + " are not both active with a collider on");
             return;
         }
-        Report(first, second, collision);
-        Report(second, first, collision);
+        Report(first, secondCollider, collision);
+        Report(second, firstCollider, collision);
     }
 
     /// <summary>
     /// The contact to the object and to the body (Rigidbody2D) it is part of, with the other
     /// object's collider.
     /// </summary>
-    private static void Report(GameObject target, GameObject other, bool collision)
+    private static void Report(GameObject target, Collider2D collider, bool collision)
     {
-        Collider2D collider = other.GetComponent<Collider2D>();
         object contact = collision ? new Collision2D(collider) : collider;
         string message = collision ? "OnCollisionEnter2D" : "OnTriggerEnter2D";
         target.SendMessage(message, contact);
@@ -201,10 +200,10 @@ public static class Program
         {
             candidates.AddRange(((GameObject)owner).GetComponents<Component>());
         }
+        BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         for (int i = 0; i < candidates.Count; i++)
         {
             Type type = candidates[i].GetType();
-            BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             FieldInfo field = type.GetField(name, flags);
             if (field != null)
             {
