@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
@@ -18,5 +20,40 @@ public class GameOverTests
         Engine.Run(3.5f);
         Assert.False(scene.uiManager.reviveButton.activeSelf);
         Assert.InRange(scene.uiManager.reviveGauge.fillAmount, -0.01f, 0.01f);
+    }
+
+    [Fact]
+    public void ABlockAtTheFloorEndsTheGameAndRevivingWithCoinsLiftsTheBoardAndMakesARow()
+    {
+        PlayerPrefs.DeleteAll();
+        ObscuredPrefs.SetInt("COIN", 123 + 60);
+        ObscuredPrefs.SetInt("BEST_SCORE", 123 + 300);
+        ObscuredPrefs.SetInt("START_GAME_COUNT", 4);
+        ObscuredPrefs.SetBool("ENDLESS_SAVE", true);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_COUNT", 1);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_POS_0", 48);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_NUM_0", 30);
+        ObscuredPrefs.SetInt("SAVE_SCORE", 123 + 500);
+        Scene scene = TestScene.Launch(false);
+        Engine.Run(1f);
+        TestScene.StartEndless(scene);
+        GameManager gameManager = scene.gameManager;
+
+        TestScene.Trigger("Block_0", "LayOut_Down");
+        Assert.True(scene.uiManager.gameOverWindowGaui.gameObject.activeSelf);
+        Assert.Equal(scene.stringManager.best + " 500", gameManager.bestScoreLabel.text);
+        Assert.Equal(623, ObscuredPrefs.GetInt("BEST_SCORE", 0));
+        Assert.Equal(new KeyValuePair<string, long>("LEADERBOARD_ID", 500), Assert.Single(Social.reportedScores));
+        Assert.Equal(2, Social.reportedProgress.Count);
+        Assert.True(gameManager.gameOverRewardStarbox[0].activeSelf);
+
+        gameManager.ReviveWithCoin();
+        Assert.False(scene.uiManager.gameOverWindowGaui.gameObject.activeSelf);
+        Assert.Equal(10, gameManager.coin - 123);
+        Engine.Run(2.5f);
+        Assert.Equal(-0.63f + 3.3f - 0.66f, GameManager.blockPool[0].transform.position.y, 2);
+        Assert.Equal(2.67f, GameManager.blockPool[1].transform.position.y, 2);
+        Assert.True(scene.shooterManager.shootAble);
+        Assert.Equal(1, gameManager.revive);
     }
 }

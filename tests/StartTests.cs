@@ -25,8 +25,7 @@ public class StartTests
         Assert.True(scene.uiManager.startGaui[0].gameObject.activeSelf);
         Assert.True(scene.uiManager.dailyRewardWindow.gameObject.activeSelf);
         Assert.Equal(11, scene.uiManager.openWindow);
-        Engine.PressKey(KeyCode.Escape);
-        Engine.Frame(1f / 60f);
+        TestScene.PressBack();
         Assert.Equal(0, scene.uiManager.openWindow);
         Assert.False(scene.uiManager.dailyRewardWindow.gameObject.activeSelf);
 

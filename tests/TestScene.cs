@@ -41,6 +41,25 @@ public static class TestScene
     }
 
     /// <summary>
+    /// The player aims, which shows the shooter line, and lets go.
+    /// </summary>
+    public static void Shoot(Scene scene)
+    {
+        scene.shooterManager.ShooterLineOn();
+        Engine.Run(0.1f);
+        scene.shooterManager.Shoot();
+    }
+
+    /// <summary>
+    /// The device's back key, read by the next frame's Update.
+    /// </summary>
+    public static void PressBack()
+    {
+        Engine.PressKey(KeyCode.Escape);
+        Engine.Frame(1f / 60f);
+    }
+
+    /// <summary>
     /// A contact passed in as the example's trigger command passes it.
     /// </summary>
     public static void Trigger(string first, string second)

@@ -1,0 +1,77 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+public class SaveTests
+{
+    private static string Board()
+    {
+        string board = "";
+        for (int i = 0; i < 100; i++)
+        {
+            board += Shown(GameManager.blockPool[i], GameManager.blockControlPool[i].blockCount);
+        }
+        for (int i = 0; i < 15; i++)
+        {
+            board += Shown(GameManager.itemPool[i], GameManager.itemControlPool[i].itemNum);
+        }
+        for (int i = 0; i < 30; i++)
+        {
+            board += Shown(GameManager.xBlockPool[i], GameManager.xBlockControlPool[i].xBlockNum);
+        }
+        return board;
+    }
+
+    private static string Shown(GameObject shown, int value)
+    {
+        return shown.activeSelf ? shown.name.Split('_')[0] + shown.transform.position + value + " " : "";
+    }
+
+    [Fact]
+    public void GoingToTheBackgroundInEndlessPlaySavesTheBoardAndTheNextLaunchResumesIt()
+    {
+        PlayerPrefs.DeleteAll();
+        ObscuredPrefs.SetInt("COIN", 223);
+        Scene scene = TestScene.Launch(false);
+        Engine.Run(1f);
+        TestScene.StartEndless(scene);
+        for (int turn = 0; turn < 5; turn++)
+        {
+            TestScene.Shoot(scene);
+            Engine.Run(1f);
+            TestScene.Trigger("Ball_0/blockOnBall", "Block_" + turn);
+            Engine.Run(1.5f);
+            for (int i = 0; i < 8; i++)
+            {
+                Program.Contact(GameManager.ballPool[i], GameObject.Find("LayOut_Down"), true);
+            }
+            Engine.Run(1.2f);
+        }
+        scene.gameManager.BounceOn();
+        string board = Board();
+        Assert.Contains("Item", board);
+        string score = scene.gameManager.scoreLabel[0].text;
+        Assert.NotEqual("0", score);
+
+        Engine.ApplicationPause(true);
+        Assert.True(ObscuredPrefs.GetBool("SAVE"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(scene.gameManager.pauseWindow.activeSelf);
+
+        scene = TestScene.Launch(false);
+        Engine.Run(1f);
+        Assert.Equal(board, Board());
+        Assert.Equal(score, scene.gameManager.scoreLabel[0].text);
+        Assert.Equal("x8", scene.shooterManager.shootCountLabel[0].text);
+        Assert.True(scene.gameManager.ShooterLine.activeSelf);
+        Assert.True(scene.shooterManager.shootAble);
+
+        // The app last left from the menu: the launch shows it, and endless play resumes the board.
+        ObscuredPrefs.SetBool("SAVE", false);
+        scene = TestScene.Launch(false);
+        Engine.Run(1f);
+        Assert.Equal("", Board());
+        TestScene.StartEndless(scene);
+        Assert.Equal(board, Board());
+    }
+}
