@@ -28,7 +28,7 @@ public class ItemTests
         Assert.False(GameManager.itemPool[0].activeSelf);
         for (int i = 0; i < 10; i++)
         {
-            Program.Contact(GameManager.ballPool[i], GameObject.Find("LayOut_Down"), true);
+            TestScene.Land(i);
         }
         for (int i = 0; i < 3; i++)
         {

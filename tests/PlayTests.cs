@@ -26,11 +26,6 @@ public class PlayTests
         Engine.Frame(1f / 60f);
     }
 
-    private static void Land(int ball)
-    {
-        Program.Contact(GameManager.ballPool[ball], GameObject.Find("LayOut_Down"), true);
-    }
-
     [Fact]
     public void EndlessStartDropsARowOfThreeOrFourPast200PointsThenTurnsShootingOnAndSavesTheBoard()
     {
@@ -130,12 +125,12 @@ public class PlayTests
         scene.gameManager.ElectricBallOn();
         GameManager.plusBallPool[0].SetActive(true);
         GameManager.ballPool[0].transform.position = new Vector2(1f, -1f);
-        Land(0);
+        TestScene.Land(0);
         Assert.True(shooter.ballBack[0].activeSelf);
         Assert.Equal(new Vector3(1f, -2.8f, 0f), shooter.ballBack[0].transform.position);
         for (int i = 1; i < 8; i++)
         {
-            Land(i);
+            TestScene.Land(i);
         }
         Assert.True(shooter.ballBackCollider.enabled);
         Assert.Equal(2, scene.gameManager.electricBall);

@@ -7,15 +7,15 @@ public class SaveTests
     private static string Board()
     {
         string board = "";
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < GameManager.blockPool.Count; i++)
         {
             board += Shown(GameManager.blockPool[i], GameManager.blockControlPool[i].blockCount);
         }
-        for (int i = 0; i < 15; i++)
+        for (int i = 0; i < GameManager.itemPool.Count; i++)
         {
             board += Shown(GameManager.itemPool[i], GameManager.itemControlPool[i].itemNum);
         }
-        for (int i = 0; i < 30; i++)
+        for (int i = 0; i < GameManager.xBlockPool.Count; i++)
         {
             board += Shown(GameManager.xBlockPool[i], GameManager.xBlockControlPool[i].xBlockNum);
         }
@@ -43,7 +43,7 @@ public class SaveTests
             Engine.Run(1.5f);
             for (int i = 0; i < 8; i++)
             {
-                Program.Contact(GameManager.ballPool[i], GameObject.Find("LayOut_Down"), true);
+                TestScene.Land(i);
             }
             Engine.Run(1.2f);
         }

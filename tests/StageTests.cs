@@ -135,7 +135,7 @@ public class StageTests
         Assert.False(game.starGaugeStarOn[2].activeSelf);
         for (int i = 0; i < 10; i++)
         {
-            Program.Contact(GameManager.ballPool[i], GameObject.Find("LayOut_Down"), true);
+            TestScene.Land(i);
         }
         Engine.Run(2.5f);
         Assert.Equal(7, scene.uiManager.openWindow);

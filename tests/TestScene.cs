@@ -60,6 +60,14 @@ public static class TestScene
     }
 
     /// <summary>
+    /// A ball reaches the floor, as the example's collide command passes it.
+    /// </summary>
+    public static void Land(int ball)
+    {
+        Program.Contact(GameManager.ballPool[ball], GameObject.Find("LayOut_Down"), true);
+    }
+
+    /// <summary>
     /// A contact passed in as the example's trigger command passes it.
     /// </summary>
     public static void Trigger(string first, string second)
