@@ -140,7 +140,8 @@ public class Scene
             shooterManager.rageShootDirection[i].localEulerAngles = Vector3.forward * (15f * i - 15f);
         }
 
-        // The grid: a row of 8 cells 0.66 apart at y 3.33, and 7 rows below it for a saved board.
+        // The grid: 8 cells 0.66 apart; endless rows are made at y 3.99, one row above the top row (3.33)
+        // where a stage starts, and a saved board has the 10 rows from 3.33 down to the floor.
         gameManager.objectBox = Add("objectBox", gameManager.transform, 0f, 0f, true).transform;
         gameManager.ballBox = Add("ballBox", gameManager.objectBox, 0f, 0f, true).transform;
         gameManager.blockBox = Add("blockBox", gameManager.objectBox, 0f, 0f, true).transform;
@@ -151,12 +152,12 @@ public class Scene
         blockMaker.blockBoxMove.gameObject.AddComponent<RowDropAnimation>();
         blockMaker.makePos = new Transform[8];
         stageManager.blockMakePos = new Transform[8];
-        gameManager.loadBlockPos = new Transform[56];
+        gameManager.loadBlockPos = new Transform[80];
         for (int c = 0; c < 8; c++)
         {
-            blockMaker.makePos[c] = Add("makePos" + c, blockMaker.transform, -2.31f + 0.66f * c, 3.33f, false).transform;
+            blockMaker.makePos[c] = Add("makePos" + c, blockMaker.transform, -2.31f + 0.66f * c, 3.99f, false).transform;
             stageManager.blockMakePos[c] = Add("blockMakePos" + c, stageManager.transform, -2.31f + 0.66f * c, 3.33f, false).transform;
-            for (int r = 0; r < 7; r++)
+            for (int r = 0; r < 10; r++)
             {
                 gameManager.loadBlockPos[c + 8 * r] = Add("loadBlockPos" + (c + 8 * r), gameManager.transform, -2.31f + 0.66f * c, 3.33f - 0.66f * r, false).transform;
             }

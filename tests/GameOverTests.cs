@@ -30,9 +30,13 @@ public class GameOverTests
         ObscuredPrefs.SetInt("BEST_SCORE", 123 + 300);
         ObscuredPrefs.SetInt("START_GAME_COUNT", 4);
         ObscuredPrefs.SetBool("ENDLESS_SAVE", true);
-        ObscuredPrefs.SetInt("SAVE_BLOCK_COUNT", 1);
-        ObscuredPrefs.SetInt("SAVE_BLOCK_POS_0", 48);
-        ObscuredPrefs.SetInt("SAVE_BLOCK_NUM_0", 30);
+        // One block on row 6 and a full row 5, which the revive lifts to the top row.
+        ObscuredPrefs.SetInt("SAVE_BLOCK_COUNT", 9);
+        for (int i = 0; i < 9; i++)
+        {
+            ObscuredPrefs.SetInt("SAVE_BLOCK_POS_" + i, i == 0 ? 48 : 39 + i);
+            ObscuredPrefs.SetInt("SAVE_BLOCK_NUM_" + i, 30);
+        }
         ObscuredPrefs.SetInt("SAVE_SCORE", 123 + 500);
         Scene scene = TestScene.Launch(false);
         Engine.Run(1f);
@@ -52,7 +56,15 @@ public class GameOverTests
         Assert.Equal(10, gameManager.coin - 123);
         Engine.Run(2.5f);
         Assert.Equal(-0.63f + 3.3f - 0.66f, GameManager.blockPool[0].transform.position.y, 2);
-        Assert.Equal(2.67f, GameManager.blockPool[1].transform.position.y, 2);
+        Assert.Equal(0.03f + 3.3f - 0.66f, GameManager.blockPool[1].transform.position.y, 2);
+        Assert.Equal(3.33f, GameManager.blockPool[9].transform.position.y, 2);
+        for (int i = 0; i < GameManager.blockPool.Count; i++)
+        {
+            for (int j = 0; j < i; j++)
+            {
+                Assert.False(GameManager.blockPool[i].activeSelf && GameManager.blockPool[j].activeSelf && GameManager.blockPool[i].transform.position.ToString() == GameManager.blockPool[j].transform.position.ToString());
+            }
+        }
         Assert.True(scene.shooterManager.shootAble);
         Assert.Equal(1, gameManager.revive);
     }

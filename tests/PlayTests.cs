@@ -36,10 +36,10 @@ public class PlayTests
         scene.gameManager.EndlessModeStart();
         Assert.False(scene.shooterManager.shootAble);
         Engine.Run(1.2f);
-        Assert.Equal(3, ActiveAt(GameManager.blockPool, 2.67f));
-        Assert.Equal(5, ActiveAt(GameManager.emptyBlockPool, 2.67f) + ActiveAt(GameManager.coinPool, 2.67f));
-        Assert.InRange(ActiveAt(GameManager.xBlockPool, 2.67f), 1, 2);
-        Assert.Equal(0, ActiveAt(GameManager.itemPool, 2.67f));
+        Assert.Equal(3, ActiveAt(GameManager.blockPool, 3.33f));
+        Assert.Equal(5, ActiveAt(GameManager.emptyBlockPool, 3.33f) + ActiveAt(GameManager.coinPool, 3.33f));
+        Assert.InRange(ActiveAt(GameManager.xBlockPool, 3.33f), 1, 2);
+        Assert.Equal(0, ActiveAt(GameManager.itemPool, 3.33f));
         Assert.True(scene.shooterManager.shootAble);
         Assert.Equal(3, ObscuredPrefs.GetInt("SAVE_BLOCK_COUNT", 0));
         Assert.Equal("endless_mode_start", AppsFlyer.events[0].Key);
@@ -48,7 +48,7 @@ public class PlayTests
         scene.gameManager.score = 123 + 201;
         scene.blockMaker.MakeBlock();
         Engine.Run(1.2f);
-        Assert.Equal(4, ActiveAt(GameManager.blockPool, 2.67f));
+        Assert.Equal(4, ActiveAt(GameManager.blockPool, 3.33f));
     }
 
     [Fact]
@@ -138,8 +138,8 @@ public class PlayTests
         TestScene.Trigger("Plus_Ball_0", "BallBack");
         Assert.Equal(1, scene.gameManager.electricBall);
         Engine.Run(1.2f);
-        Assert.Equal(3, ActiveAt(GameManager.blockPool, 2.01f));
         Assert.Equal(3, ActiveAt(GameManager.blockPool, 2.67f));
+        Assert.Equal(3, ActiveAt(GameManager.blockPool, 3.33f));
         Assert.True(shooter.shootAble);
         Assert.Equal(9, ObscuredPrefs.GetInt("SAVE_BALL_COUNT", 0));
         Assert.Equal(1f, ObscuredPrefs.GetFloat("SAVE_BALL_POS", 0f));

@@ -35,12 +35,13 @@ public class SaveTests
         Scene scene = TestScene.Launch(false);
         Engine.Run(1f);
         TestScene.StartEndless(scene);
-        for (int turn = 0; turn < 5; turn++)
+        for (int turn = 0; turn < 9; turn++)
         {
             TestScene.Shoot(scene);
             Engine.Run(1f);
-            TestScene.Trigger("Ball_0/blockOnBall", "Block_" + turn);
+            TestScene.Trigger("Ball_0/blockOnBall", "Block_" + (turn + 1));
             Engine.Run(1.5f);
+            TestScene.Trigger("Ball_7/blockOffBall", "Block_" + (turn + 1));
             for (int i = 0; i < 8; i++)
             {
                 TestScene.Land(i);
@@ -50,6 +51,8 @@ public class SaveTests
         scene.gameManager.BounceOn();
         string board = Board();
         Assert.Contains("Item", board);
+        Assert.Matches("Block\\([^)]*, -1.95, ", board);
+        Assert.Matches("Block\\([^)]*, -2.61, ", board);
         string score = scene.gameManager.scoreLabel[0].text;
         Assert.NotEqual("0", score);
 

@@ -109,7 +109,7 @@ public class StageTests
         Assert.Equal(scene.stringManager.stage + " 1", stage.previewStageLevelLabel.text);
         Assert.Same(stage.previewSprite[2], stage.previewBlock[2].sprite);
         Assert.Equal(Color.clear, stage.previewBlock[3].color);
-        Assert.Equal(640f, game.starGaugeStar[1].localPosition.x, 2);
+        Assert.Equal(576f, game.starGaugeStar[1].localPosition.x, 2);
 
         Engine.Run(2.5f);
         Assert.Equal(1, scene.uiManager.openWindow);
@@ -131,17 +131,17 @@ public class StageTests
             TestScene.Trigger("Ball_0/blockOnBall", "Block_" + i);
         }
         Assert.Equal("60", game.scoreLabel[0].text);
-        Assert.True(game.starGaugeStarOn[1].activeSelf);
-        Assert.False(game.starGaugeStarOn[2].activeSelf);
+        Assert.True(game.starGaugeStarOn[2].activeSelf);
         for (int i = 0; i < 10; i++)
         {
             TestScene.Land(i);
         }
         Engine.Run(2.5f);
         Assert.Equal(7, scene.uiManager.openWindow);
-        Assert.Equal(2, ObscuredPrefs.GetInt("STAGE_STAR_1", 0));
-        Assert.Equal(new[] { true, true, false }, new[] { game.starOn[0].activeSelf, game.starOn[1].activeSelf, game.starOn[2].activeSelf });
-        Assert.Equal("20", game.coinLabel[0].text);
+        Assert.Equal(3, ObscuredPrefs.GetInt("STAGE_STAR_1", 0));
+        Assert.Equal(new[] { true, true, true }, new[] { game.starOn[0].activeSelf, game.starOn[1].activeSelf, game.starOn[2].activeSelf });
+        Assert.Equal(new[] { true, true, true }, new[] { game.clearCoin[0].activeSelf, game.clearCoin[1].activeSelf, game.clearCoin[2].activeSelf });
+        Assert.Equal("30", game.coinLabel[0].text);
         Assert.True(stage.stageLabel[1].activeSelf);
 
         stage.NextStageStart();
@@ -188,7 +188,7 @@ public class StageTests
         ObscuredPrefs.SetInt("CLEAR_STAGE", 130);
         Scene scene = TestScene.Launch(false);
         Engine.Run(1f);
-        int[] scores = { 20, 41, 60, 61, 21 };
+        int[] scores = { 10, 31, 50, 51, 11 };
         int[] stars = { 0, 2, 2, 3, 3 };
         int[] coins = { 0, 20, 20, 30, 30 };
         for (int i = 0; i < scores.Length; i++)
