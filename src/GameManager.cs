@@ -955,6 +955,7 @@ public class GameManager : MonoBehaviour
         }
 
         _shooterManager.shootCountInt = ObscuredPrefs.GetInt("SHOOT_COUNT", 0);
+        shootCount = _shooterManager.shootCountInt;
         // The balls always come back on the fixed base line at y = -2.8; only x is saved.
         _shooterManager.ballBack[0].transform.position = new Vector3(ObscuredPrefs.GetFloat("SAVE_BALL_POS"), -2.8f, 0);
         _shooterManager.shootPos = _shooterManager.ballBack[0].transform.position;
@@ -1018,6 +1019,7 @@ public class GameManager : MonoBehaviour
                         itemPool[j].SetActive(true);
                         itemControlPool[j].itemNum = ObscuredPrefs.GetInt("SAVE_ITEM_NUM_" + i.ToString(), 0);
                         itemControlPool[j].ItemSet();
+                        itemControlPool[j].LaserColliderOn();
                     }
                     break;
                 }

@@ -56,9 +56,11 @@ public class ItemControl : MonoBehaviour
         }
         
         // Reset per activation because pooled items are reused and would otherwise carry old
-        // counts and blocks.
+        // counts, blocks and laser colliders.
         introBall = 0;
         blockControlPool.Clear();
+        laserCollider[0].SetActive(false);
+        laserCollider[1].SetActive(false);
         ItemSet();
     }
 

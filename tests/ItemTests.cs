@@ -42,7 +42,7 @@ public class ItemTests
     [Fact]
     public void LasersElectricBallsAndBombsHitTheBlocks()
     {
-        ShootInStage(2);
+        Scene scene = ShootInStage(2);
         TestScene.Trigger("Item_0/laserCollider1", "Block_0");
         Engine.Run(0.2f);
         TestScene.Trigger("Ball_0/blockOnBall", "Item_0");
@@ -51,12 +51,19 @@ public class ItemTests
         Engine.Run(0.3f);
         Assert.False(GameManager.blockPool[0].activeSelf);
 
+        // The same pooled item as stage 2's vertical laser fires along its column only.
+        scene.stageManager.StageModeStart(1);
+        Engine.Run(3.5f);
+        Assert.Equal(1, GameManager.itemControlPool[0].itemNum);
+        Assert.True(GameManager.itemControlPool[0].laserCollider[0].activeSelf);
+        Assert.False(GameManager.itemControlPool[0].laserCollider[1].activeSelf);
+
         ShootInStage(3);
         TestScene.Trigger("Ball_0/blockOnBall", "Item_0");
         TestScene.Trigger("Ball_0/blockOnBall", "Block_0");
         Assert.Equal("2", Count("Block_0"));
 
-        Scene scene = ShootInStage(4);
+        scene = ShootInStage(4);
         TestScene.Trigger("Ball_0/blockOnBall", "Item_0");
         TestScene.Trigger("BombEffect_0", "Block_0");
         Assert.False(GameManager.blockPool[0].activeSelf);

@@ -77,4 +77,44 @@ public class SaveTests
         TestScene.StartEndless(scene);
         Assert.Equal(board, Board());
     }
+
+    [Fact]
+    public void AResumedLaserItemFiresAlongItsColumnAndNewRowsKeepTheVolleyCount()
+    {
+        PlayerPrefs.DeleteAll();
+        ObscuredPrefs.SetBool("FirstTutorial", true);
+        ObscuredPrefs.SetBool("SAVE", true);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_COUNT", 2);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_POS_0", 9);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_POS_1", 25);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_NUM_0", 30);
+        ObscuredPrefs.SetInt("SAVE_BLOCK_NUM_1", 30);
+        ObscuredPrefs.SetInt("SAVE_ITEM_COUNT", 1);
+        ObscuredPrefs.SetInt("SAVE_ITEM_POS_0", 17);
+        ObscuredPrefs.SetInt("SAVE_ITEM_NUM_0", 1);
+        ObscuredPrefs.SetInt("SHOOT_COUNT", 6);
+        ObscuredPrefs.SetInt("SAVE_BALL_COUNT", 8);
+        Scene scene = TestScene.Launch(false);
+        Engine.Run(1f);
+        TestScene.Trigger("Item_0/laserCollider0", "Block_0");
+        TestScene.Trigger("Item_0/laserCollider0", "Block_1");
+        Engine.Run(0.2f);
+        TestScene.Shoot(scene);
+        Engine.Run(1f);
+        TestScene.Trigger("Ball_0/blockOnBall", "Item_0");
+        Assert.Equal("29", GameManager.blockControlPool[0].countLabel.text);
+        Assert.Equal("29", GameManager.blockControlPool[1].countLabel.text);
+
+        TestScene.Trigger("Ball_7/blockOffBall", "Item_0");
+        for (int i = 0; i < 8; i++)
+        {
+            TestScene.Land(i);
+        }
+        Engine.Run(1.2f);
+        for (int i = 2; i < 5; i++)
+        {
+            Assert.Equal(3.33f, GameManager.blockPool[i].transform.position.y, 2);
+            Assert.Contains(GameManager.blockControlPool[i].blockCount, new[] { 16 + 7 * 3, (16 + 7 * 3) * 2 });
+        }
+    }
 }
