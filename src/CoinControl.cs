@@ -56,7 +56,8 @@ public class CoinControl : MonoBehaviour {
         {
             _gameManager.CoinCollectEffectOn();
             _gameManager.CoinUp(1);
-            // Sprites hide at once; the object is disabled 0.4 s later.
+            // Steering stops and sprites hide at once; the object is disabled 0.4 s later.
+            StopCoroutine("GuideOn");
             StartCoroutine("SetFalse");
         }
     }

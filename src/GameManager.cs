@@ -1456,9 +1456,11 @@ public class GameManager : MonoBehaviour
         ObscuredPrefs.SetInt("REWARD_STAR_COUNT_" + num.ToString(), rewardStarCount[num]);
     }
     private WaitForSeconds saveTimeDelay = new WaitForSeconds(0.8f);
+    private WaitForSeconds countTimeDelay = new WaitForSeconds(0.5f);
     /// <summary>
-    /// Alternates between the two reward timers, one tick per 0.8 s wait. Each tick decrements one
-    /// counter, refreshes its buttons and label, and persists the value.
+    /// Alternates between the two reward timers, one tick per 0.5 s wait, so each counter drops
+    /// once a second. Each tick decrements one counter, refreshes its buttons and label, and
+    /// persists the value.
     /// </summary>
     private IEnumerator TimeCount()
     {
@@ -1466,7 +1468,7 @@ public class GameManager : MonoBehaviour
         {
             for (int i = 0; i < 2; i++)
             {
-                yield return saveTimeDelay;
+                yield return countTimeDelay;
                 rewardStarCount[i]--;
                 // Once the counter passes below zero it is held at 0 and the reward button
                 // replaces the wait button.
@@ -1520,15 +1522,15 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < 2; i++)
         {
             rewardStarCount[i] = ObscuredPrefs.GetInt("REWARD_STAR_COUNT_" + i.ToString(), 0);
-            // A positive Days, Hours or Minutes component clears the countdown outright. Otherwise
-            // only the Seconds component is subtracted, clamped at 0.
+            // A positive Days or Hours component clears the countdown outright, since it never
+            // exceeds 600 seconds. Otherwise the seconds away are subtracted, clamped at 0.
             if (difference.Days > 0 || difference.Hours > 0)
             {
                 rewardStarCount[i] = 0;
             }
             else if (difference.Minutes > 0)
             {
-                rewardStarCount[i] = 0;
+                rewardStarCount[i] = Math.Max(0, rewardStarCount[i] - (int)difference.TotalSeconds);
             }
             else if (difference.Seconds > 0)
             {

@@ -18,8 +18,8 @@ public class lightScript : MonoBehaviour
     {
         if (Impact == true)
         {
-            // At 60 frames per second this removes 60 × 49 × 0.0001 = 0.294 per frame.
-            this.gameObject.GetComponent<Light>().intensity -= 1f / Time.deltaTime * Sqr * 0.0001f;
+            // Removes 49 × 0.36 = 17.64 a second of game time, 0.294 a frame at 60 frames per second.
+            this.gameObject.GetComponent<Light>().intensity -= Time.deltaTime * Sqr * 0.36f;
             if (this.gameObject.GetComponent<Light>().intensity <= 0)
             {
                 Destroy(this.gameObject);

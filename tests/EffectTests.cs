@@ -17,6 +17,10 @@ public class EffectTests
         Light light = GameObject.Find("BombEffect_0/light").GetComponent<Light>();
         Engine.Run(0.1f);
         Assert.InRange(light.intensity, 5f, 6.5f);
+        scene.uiManager.Pause();
+        Engine.Run(0.1f);
+        Assert.InRange(light.intensity, 5f, 6.5f);
+        scene.uiManager.TimeScaleReset();
         TestScene.Trigger("BombEffect_0", "Block_0");
         GameObject blockEffect = GameObject.Find("BlockEffect_0_0");
         Assert.True(blockEffect.activeSelf);

@@ -16,11 +16,11 @@ public class RewardTests
     }
 
     [Fact]
-    public void TimeAwayCutsTheRewardCountdownAndAnHourOrMoreClearsIt()
+    public void TimeAwayCutsTheRewardCountdownByItsSecondsAndAnHourOrMoreClearsIt()
     {
         Assert.Equal(570, CountdownAfter(30));
         Assert.Equal(0, CountdownAfter(3630));
-        Assert.Equal(0, CountdownAfter(90));
+        Assert.Equal(510, CountdownAfter(90));
     }
 
     [Fact]
@@ -62,7 +62,7 @@ public class RewardTests
         Assert.False(scene.uiManager.gameOverWindowGaui.gameObject.activeSelf);
         Assert.Equal(1, scene.uiManager.openWindow);
 
-        Engine.Run(1.5f);
+        Engine.Run(1f);
         Assert.Equal(123 + 60, game.coin);
         for (int i = 0; i < 2; i++)
         {
