@@ -196,7 +196,7 @@ public class BlockControl : MonoBehaviour {
         // electricBall 2 and 1 laser take 5.
         blockCount = blockCount - (ballNum * _gameManager.electricBall) - laserNum;
         countLabel.text = blockCount.ToString();
-        blockGauge = (float)blockCount / (float)maxCount;
+        blockGauge = (float)blockCount / maxCount;
         gauge.fillAmount = blockGauge;
         _gameManager.DoReMiSoundPlay(_gameManager.scoreBonus);
       
@@ -215,7 +215,7 @@ public class BlockControl : MonoBehaviour {
     {
         blockCount--;
         countLabel.text = blockCount.ToString();
-        blockGauge = (float)blockCount / (float)maxCount;
+        blockGauge = (float)blockCount / maxCount;
         gauge.fillAmount = blockGauge;
         _gameManager.DoReMiSoundPlay(_gameManager.scoreBonus);
         if (blockCount < 1)

@@ -146,7 +146,7 @@ public class BlockMaker : MonoBehaviour {
         StopCoroutine("MakeBlockCoroutine");
         StopCoroutine("ReviveCoroutine");
         blockBoxMove.gameObject.SetActive(false);
-        blockBoxMove.gameObject.transform.position = Vector2.zero;
+        blockBoxMove.position = Vector2.zero;
         blockBox.SetParent(objectBox);
     }
 
@@ -174,7 +174,7 @@ public class BlockMaker : MonoBehaviour {
         BlockColliderOn();
 
         blockBoxMove.gameObject.SetActive(false);
-        blockBoxMove.gameObject.transform.position = Vector2.zero;
+        blockBoxMove.position = Vector2.zero;
         _shooterManager.ShootAbleSet(true);
 
         // The loop counts itemControlPool but indexes itemPool, so both lists must share indices.
@@ -314,10 +314,10 @@ public class BlockMaker : MonoBehaviour {
 
         // Same rejection shuffle as BlockMakeNumSet, with Count as the unfilled marker. With no
         // empties the arrays are empty and nothing is placed.
-        int[] tmpArray = new int[GameManager.emptyBlockOnPool.Count];
+        xBlockMakeNum = new int[GameManager.emptyBlockOnPool.Count];
         for (int i = 0; i < GameManager.emptyBlockOnPool.Count; i++)
         {
-            tmpArray[i] = GameManager.emptyBlockOnPool.Count;
+            xBlockMakeNum[i] = GameManager.emptyBlockOnPool.Count;
         }
 
         for (int i = 0; i < GameManager.emptyBlockOnPool.Count; i++)
@@ -326,9 +326,9 @@ public class BlockMaker : MonoBehaviour {
 
             while (true)
             {
-                if (tmpArray[randomint] == GameManager.emptyBlockOnPool.Count)
+                if (xBlockMakeNum[randomint] == GameManager.emptyBlockOnPool.Count)
                 {
-                    tmpArray[randomint] = i;
+                    xBlockMakeNum[randomint] = i;
                     break;
                 }
                 else
@@ -337,7 +337,6 @@ public class BlockMaker : MonoBehaviour {
                 }
             }
         }
-        xBlockMakeNum = tmpArray;
 
         if (_gameManager.gameMode == 0)
         {
@@ -367,11 +366,11 @@ public class BlockMaker : MonoBehaviour {
             // Early turns override the above: under 3 shots give 1–2, under 5 give 1–3.
             if (_shooterManager.shootCountInt < 3)
             {
-                xBlockCount = xBlockCount = Random.Range(1, 3);
+                xBlockCount = Random.Range(1, 3);
             }
             else if (_shooterManager.shootCountInt < 5)
             {
-                xBlockCount = xBlockCount = Random.Range(1, 4);
+                xBlockCount = Random.Range(1, 4);
             }
 
             for (int i = 0; i < xBlockCount; i++)

@@ -1350,7 +1350,7 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < ballControlPool.Count; i++)
         {
-            if (ballPool[i].gameObject.activeSelf)
+            if (ballPool[i].activeSelf)
             {
                 ballControlPool[i].IntroBall();
             }
@@ -1513,10 +1513,7 @@ public class GameManager : MonoBehaviour
         currentDate = DateTime.Now;
 
 
-        long temp = Convert.ToInt64(ObscuredPrefs.GetString("sysString", "-8587216042098720441"));
-
-
-        DateTime oldDate = DateTime.FromBinary(temp);
+        oldDate = DateTime.FromBinary(Convert.ToInt64(ObscuredPrefs.GetString("sysString", "-8587216042098720441")));
 
         TimeSpan difference = currentDate.Subtract(oldDate);
         for (int i = 0; i < 2; i++)

@@ -215,9 +215,7 @@ public class StageManager : MonoBehaviour
 		
 	void StageButtonNumSet(int num)
 	{
-        // The index is copied into a local so each lambda keeps its own stage number.
-        int stageNumSetNum = num;
-        stageStartButton[num].onClick.AddListener(() => StageModeStart(stageNumSetNum));
+        stageStartButton[num].onClick.AddListener(() => StageModeStart(num));
     }
 	
 	public void StageButtonSet()
@@ -392,7 +390,7 @@ public class StageManager : MonoBehaviour
         {
             // Places each star mark along a 960-wide gauge in proportion to its threshold; the
             // third star always sits at 960, and StarCount[2] must not be zero.
-            _gameManager.starGaugeStar[i].localPosition = Vector3.right * (float)StarCount[i] / (float)StarCount[2] * 960f;
+            _gameManager.starGaugeStar[i].localPosition = Vector3.right * StarCount[i] / StarCount[2] * 960f;
         }
 
         previewBack.SetActive(true);

@@ -249,7 +249,6 @@ public class UIManager : MonoBehaviour
     IEnumerator FadeIn()
     {
         startLogo.SetActive(true);
-        WaitForSeconds delay = new WaitForSeconds(0.01f);
 
         FadeOut();
         _gameManager._googlePlayManager.StartGooglePlayActivate();
