@@ -106,7 +106,7 @@ public class Scene
             Fill(scripts[i]);
         }
 
-        // Scripts placed where their jobs run.
+        // Scripts placed on the objects they act on.
         DelayOn delayOn = Script<DelayOn>(uiManager.gameOverWindowGaui.gameObject);
         delayOn.delayTime = 1f;
         Fill(delayOn);

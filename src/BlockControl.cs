@@ -68,8 +68,8 @@ public class BlockControl : MonoBehaviour {
         {
             // A 2-in-5 chance doubles the count, but never before shootCount 3. For example,
             // shootCount 4 gives 28, or 56 when doubled.
-            int tmpInt = Random.Range(0, 5);
-            if (tmpInt == 0 || tmpInt == 1)
+            int randomInt = Random.Range(0, 5);
+            if (randomInt == 0 || randomInt == 1)
             {
                 blockCount = (16 + _gameManager.shootCount * 3) * 2;
                 if (_gameManager.shootCount < 3)

@@ -117,12 +117,12 @@ public class BlockMaker : MonoBehaviour {
                     }
                 }
                 // Counting the coin's cell makes the empty fill start after it. That fill runs up
-                // to 8, the row width.
+                // to blockCount, the row width.
                 blockMakeCountNum++;
             }
 
             // 나머지 칸 빈블럭 배치
-            for (int i = blockMakeCountNum; i < 8; i++)
+            for (int i = blockMakeCountNum; i < blockCount; i++)
             {
                 for (int j = 0; j < GameManager.emptyBlockPool.Count; j++)
                 {

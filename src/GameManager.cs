@@ -945,7 +945,7 @@ public class GameManager : MonoBehaviour
     }
 
     public Transform[] loadBlockPos;
-    private int logNum;
+    private int loadPosNum;
     public void LoadGame()
     {
         if (ObscuredPrefs.GetBool("BOUNCE_ON", false))
@@ -990,12 +990,12 @@ public class GameManager : MonoBehaviour
             {
                 if (!blockPool[j].activeSelf)
                 {
-                    logNum = ObscuredPrefs.GetInt("SAVE_BLOCK_POS_" + i.ToString(), 0);
+                    loadPosNum = ObscuredPrefs.GetInt("SAVE_BLOCK_POS_" + i.ToString(), 0);
                     // An index outside loadBlockPos is skipped, but the break below still runs, so
                     // that saved entry is dropped rather than retried on another pooled object.
-                    if (logNum < loadBlockPos.Length)
+                    if (loadPosNum < loadBlockPos.Length)
                     {
-                        blockPool[j].transform.position = loadBlockPos[logNum].position;
+                        blockPool[j].transform.position = loadBlockPos[loadPosNum].position;
                         blockPool[j].SetActive(true);
                         blockControlPool[j].blockCount = ObscuredPrefs.GetInt("SAVE_BLOCK_NUM_" + i.ToString(), 0);
                         blockControlPool[j].CountSet();
@@ -1012,10 +1012,10 @@ public class GameManager : MonoBehaviour
             {
                 if (!itemPool[j].activeSelf)
                 {
-                    logNum = ObscuredPrefs.GetInt("SAVE_ITEM_POS_" + i.ToString(), 0);
-                    if (logNum < loadBlockPos.Length)
+                    loadPosNum = ObscuredPrefs.GetInt("SAVE_ITEM_POS_" + i.ToString(), 0);
+                    if (loadPosNum < loadBlockPos.Length)
                     {
-                        itemPool[j].transform.position = loadBlockPos[logNum].position;
+                        itemPool[j].transform.position = loadBlockPos[loadPosNum].position;
                         itemPool[j].SetActive(true);
                         itemControlPool[j].itemNum = ObscuredPrefs.GetInt("SAVE_ITEM_NUM_" + i.ToString(), 0);
                         itemControlPool[j].ItemSet();
@@ -1032,10 +1032,10 @@ public class GameManager : MonoBehaviour
             {
                 if (!xBlockPool[j].activeSelf)
                 {
-                    logNum = ObscuredPrefs.GetInt("SAVE_XBLOCK_POS_" + i.ToString(), 0);
-                    if (logNum < loadBlockPos.Length)
+                    loadPosNum = ObscuredPrefs.GetInt("SAVE_XBLOCK_POS_" + i.ToString(), 0);
+                    if (loadPosNum < loadBlockPos.Length)
                     {
-                        xBlockPool[j].transform.position = loadBlockPos[logNum].position;
+                        xBlockPool[j].transform.position = loadBlockPos[loadPosNum].position;
                         xBlockPool[j].SetActive(true);
                         xBlockControlPool[j].xBlockNum = ObscuredPrefs.GetInt("SAVE_XBLOCK_NUM_" + i.ToString(), 0);
                         xBlockControlPool[j].XBlockSet();

@@ -10,7 +10,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 /// </summary>
 public class StageManager : MonoBehaviour
 {
-	string log;
+	string cell;
 	
     public Transform[] blockMakePos;
 	
@@ -88,7 +88,7 @@ public class StageManager : MonoBehaviour
 
         data = CSVReader.Read("StageData");
 		
-        log = data[11]["STAGE" + 1].ToString();
+        cell = data[11]["STAGE" + 1].ToString();
 
         for (int i = 0; i < stageStarImage.Length; i++)
         {
@@ -127,13 +127,13 @@ public class StageManager : MonoBehaviour
 		StarCount[2] = (int)data[4]["STAGE" + num.ToString()];
 
 		itemNum = new int[itemCount];
-		log = data[6]["STAGE" + num.ToString()].ToString();
+		cell = data[6]["STAGE" + num.ToString()].ToString();
 		
         for (int i = 0; i < itemNum.Length; i++)
         {
 	        // Each digit of row 6 is one 1-based item id, stored 0-based; row 6 must hold at least
 	        // itemCount digits.
-	        itemNum[i] = (int.Parse(log.Substring(i, 1))) - 1;
+	        itemNum[i] = (int.Parse(cell.Substring(i, 1))) - 1;
         }
 
         _gameManager._shooterManager.shootCountTotal = (int)data[5]["STAGE" + num.ToString()];
@@ -141,12 +141,12 @@ public class StageManager : MonoBehaviour
 		
         for (int i = 0; i < blockMakePos.Length; i++)
         {
-            log = data[i + 7]["STAGE" + num.ToString()].ToString();
+            cell = data[i + 7]["STAGE" + num.ToString()].ToString();
 
 	        // A cell starting with 1 reads as 1CCCN, with a three-digit block count C and block
 	        // type N from the fifth character on. For 1012 3, the count is 12 and the type index
 	        // is 2.
-	        if (log.Substring(0, 1) == "1")
+	        if (cell.Substring(0, 1) == "1")
 	        {
 		        for (int j = 0; j < GameManager.blockPool.Count; j++)
 		        {
@@ -155,8 +155,8 @@ public class StageManager : MonoBehaviour
 				        GameManager.blockPool[j].transform.position = blockMakePos[i].position;
 				        GameManager.blockPool[j].SetActive(true);
 
-				        GameManager.blockControlPool[j].blockCount = int.Parse(log.Substring(1, 3));
-				        GameManager.blockControlPool[j].blockNum = (int.Parse(log.Substring(4))) - 1;
+				        GameManager.blockControlPool[j].blockCount = int.Parse(cell.Substring(1, 3));
+				        GameManager.blockControlPool[j].blockNum = (int.Parse(cell.Substring(4))) - 1;
 
 				        GameManager.blockControlPool[j].CountSet();
 				        GameManager.blockControlPool[j].ColorSet();
@@ -165,7 +165,7 @@ public class StageManager : MonoBehaviour
 			        }
 		        }
 	        }
-	        else if(log == "20000")
+	        else if(cell == "20000")
 	        {
 		        for (int j = 0; j < GameManager.emptyBlockPool.Count; j++)
 		        {
@@ -189,8 +189,8 @@ public class StageManager : MonoBehaviour
 
 			            // Other cells use the first four digits minus 1000 as the count, so 2050
 			            // gives 1050.
-			            GameManager.blockControlPool[j].blockCount = int.Parse(log.Substring(0, 4)) - 1000;
-			            GameManager.blockControlPool[j].blockNum = (int.Parse(log.Substring(4))) - 1;
+			            GameManager.blockControlPool[j].blockCount = int.Parse(cell.Substring(0, 4)) - 1000;
+			            GameManager.blockControlPool[j].blockNum = (int.Parse(cell.Substring(4))) - 1;
 
 			            GameManager.blockControlPool[j].CountSet();
 			            GameManager.blockControlPool[j].ColorSet();
@@ -499,23 +499,23 @@ public class StageManager : MonoBehaviour
     {
         for (int i = 0; i < previewBlock.Length; i++)
         {
-            log = data[i + 7]["STAGE" + num.ToString()].ToString();
+            cell = data[i + 7]["STAGE" + num.ToString()].ToString();
 
             // Both non-empty layouts use the type from the fifth character on, the same one
             // MakeStageBlock uses.
-            if (log.Substring(0, 1) == "1")
+            if (cell.Substring(0, 1) == "1")
             {
                 previewBlock[i].color = Color.white;
-                previewBlock[i].sprite = previewSprite[(int.Parse(log.Substring(4))) - 1];
+                previewBlock[i].sprite = previewSprite[(int.Parse(cell.Substring(4))) - 1];
             }
-            else if (log == "20000")
+            else if (cell == "20000")
             {
                 previewBlock[i].color = Color.clear;
             }
             else
             {
                 previewBlock[i].color = Color.white ;
-                previewBlock[i].sprite = previewSprite[(int.Parse(log.Substring(4))) - 1];
+                previewBlock[i].sprite = previewSprite[(int.Parse(cell.Substring(4))) - 1];
             }
         }
     }
